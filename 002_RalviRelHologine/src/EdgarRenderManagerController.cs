@@ -5,7 +5,6 @@ using RalviRel.Hologine.Messaging;
 using RalviRel.Algae;
 using RalviRel.Hologine.Resources;
 using RalviRel.Algae.Graphics;
-using RalviRel.Hologine.Modeling;
 
 namespace RalviRel.Hologine
 {

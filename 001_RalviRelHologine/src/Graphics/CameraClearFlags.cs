@@ -12,6 +12,10 @@ namespace RalviRel.Hologine.Graphics
 		Color = 1 << 0,
 		Depth = 1 << 1,
 		Stencil = 1 << 2,
+		/// <summary>
+		/// The second colour attachment, the film target's float channel.
+		/// </summary>
+		Normal = 1 << 3,
 		All = Color | Depth | Stencil
 	}
 }

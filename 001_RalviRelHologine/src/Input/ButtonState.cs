@@ -3,11 +3,14 @@ namespace RalviRel.Hologine.Input
 	public enum ButtonState
 	{
 		/// <summary>
-		/// The Just states presumably hold for one frame, before settling into Pressed or Released.
+		/// Pressed and Released hold for one update after the key goes down or up, then settle
+		/// into Down or Up. The Just states are not reported by KeyboardState.
 		/// </summary>
 		JustPressed,
 		Pressed,
 		JustReleased,
-		Released
+		Released,
+		Down,
+		Up
 	}
 }

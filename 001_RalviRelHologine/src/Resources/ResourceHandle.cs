@@ -1,5 +1,4 @@
 using System;
-using Algae.IO;
 
 namespace RalviRel.Hologine.Resources
 {

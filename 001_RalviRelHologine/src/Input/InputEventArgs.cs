@@ -1,0 +1,6 @@
+using System;
+
+namespace RalviRel.Hologine.Input {
+    public class InputEventArgs : EventArgs {
+    }
+}
