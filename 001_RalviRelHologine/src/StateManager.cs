@@ -106,18 +106,14 @@ namespace RalviRel.Hologine {
                 return stage.ResourceManager.Load(FindResourceType(type), Scalar(node));
             }
             if (type == typeof(Entity)) {
-                Entity entity;
-                if (!names.TryGetValue(Scalar(node), out entity)) {
-                    throw new InvalidDataException("No earlier entity is named " + Scalar(node) + ".");
-                }
-                return entity;
+                return names[Scalar(node)];
             }
             if (type == typeof(Vector3) && node is YamlSequenceNode) {
-                float[] v = Numbers(node, 3, 3);
+                float[] v = Numbers(node);
                 return new Vector3(v[0], v[1], v[2]);
             }
             if (type == typeof(Color) && node is YamlSequenceNode) {
-                float[] v = Numbers(node, 3, 4);
+                float[] v = Numbers(node);
                 return v.Length == 3 ? new Color(v[0], v[1], v[2]) : new Color(v[0], v[1], v[2], v[3]);
             }
             if (type.IsEnum) {
@@ -134,14 +130,10 @@ namespace RalviRel.Hologine {
             return System.Convert.ChangeType(Scalar(node), type, CultureInfo.InvariantCulture);
         }
 
-        static float[] Numbers(YamlNode node, int min, int max) {
-            float[] numbers = ((YamlSequenceNode) node).Children
+        static float[] Numbers(YamlNode node) {
+            return ((YamlSequenceNode) node).Children
                 .Select(n => float.Parse(Scalar(n), NumberStyles.Float, CultureInfo.InvariantCulture))
                 .ToArray();
-            if (numbers.Length < min || numbers.Length > max) {
-                throw new InvalidDataException(string.Format("Expected {0} to {1} numbers at {2}.", min, max, node.Start));
-            }
-            return numbers;
         }
 
         static IEnumerable<YamlNode> Sequence(YamlMappingNode node, string key) {

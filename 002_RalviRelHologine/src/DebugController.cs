@@ -39,7 +39,7 @@ namespace RalviRel.Hologine
                 textBuilder.Prepare(fpsText);
                 // Reports "max" only when the count equals the configured update rate, e.g. 60
                 // frames at an interval of 1/60.
-                textBuilder.BufferText(fpsText, string.Format("FPS: {0} ({1})", (int)framesPerSecond, framesPerSecond == (int)(1.0f / ((Application)Stage.Game).UpdateInterval) ? "max" : "less than max"));
+                textBuilder.BufferText(fpsText, string.Format("FPS: {0} ({1})", (int)framesPerSecond, framesPerSecond == (int)System.Math.Round(1.0f / ((Application)Stage.Game).UpdateInterval) ? "max" : "less than max"));
                 textBuilder.Finish(fpsText);
             }
             

@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using RalviRel.Algae;
+using RalviRel.Algae.Graphics;
 using RalviRel.Algae.Platform;
 using RalviRel.Hologine;
 using RalviRel.Hologine.Components;
+using RalviRel.Hologine.Resources;
 using Xunit;
 
 public class DemoTests {
@@ -219,5 +221,20 @@ public class DemoTests {
         game.Frames(450);
         Assert.Equal(-1f, sun.Direction.X, 3);
         Assert.Equal(0f, sun.Direction.Y, 3);
+    }
+
+    [Fact]
+    public void TheCounterShowsTheFramesOfEachSecondAndKeepsItsTextWithinTheSecond() {
+        var game = new Demo().Start();
+        CompiledMaterialPass pass = game.ResourceManager.Load<CompiledMaterialResource>("debug/font.xml").Value[0];
+        Assert.DoesNotContain(game.Renderer.Draws, d => d.Pass == pass);
+
+        game.Frames(125);
+        DrawRecord draw = game.Renderer.Draws.Single(d => d.Pass == pass);
+        Array vertices = draw.Mesh.Vertices;
+        Assert.Equal("FPS: 60 (max)".Length*6, draw.IndexCount);
+
+        game.Frames(30);
+        Assert.Same(vertices, game.Renderer.Draws.Single(d => d.Pass == pass).Mesh.Vertices);
     }
 }

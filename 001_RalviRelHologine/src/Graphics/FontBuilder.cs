@@ -27,9 +27,6 @@ namespace RalviRel.Hologine.Graphics {
             ttf.CopyTo(memory);
 
             info = StbTrueType.CreateFont(memory.ToArray(), 0);
-            if (info == null) {
-                throw new InvalidDataException("Not a TrueType font.");
-            }
 
             width = texW;
             height = texH;

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using RalviRel.Algae;
 
@@ -10,24 +9,19 @@ namespace RalviRel.Hologine.Graphics {
     public class SimpleBufferedTextBuilder {
         List<TextVertex> vertices = new List<TextVertex>();
         List<uint> indices = new List<uint>();
-        BufferedText target;
         float penX;
 
         public void Reset() {
             vertices.Clear();
             indices.Clear();
-            target = null;
             penX = 0;
         }
 
         public void Prepare(BufferedText text) {
             Reset();
-            target = text;
         }
 
         public void BufferText(BufferedText text, string value) {
-            CheckTarget(text);
-
             var texture = text.Font.Texture;
             foreach (char c in value) {
                 var glyph = text.Font[c];
@@ -64,16 +58,8 @@ namespace RalviRel.Hologine.Graphics {
         }
 
         public void Finish(BufferedText text) {
-            CheckTarget(text);
-
             text.Mesh.SetVertices(vertices.ToArray());
             text.Mesh.SetIndices(indices.ToArray());
-        }
-
-        void CheckTarget(BufferedText text) {
-            if (text == null || text != target) {
-                throw new InvalidOperationException("The text was not prepared on this builder.");
-            }
         }
     }
 }

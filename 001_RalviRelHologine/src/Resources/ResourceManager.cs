@@ -39,9 +39,6 @@ namespace RalviRel.Hologine.Resources {
                     resource.Load(stream, null);
                 }
                 resources.Add(handle, resource);
-            } else if (!type.IsInstanceOfType(resource)) {
-                throw new InvalidOperationException(string.Format("{0} is already loaded as {1}, not {2}.",
-                    path, resource.GetType().Name, type.Name));
             }
 
             return resource;
