@@ -110,7 +110,8 @@ public class RenderTests {
         unlit.IsLit = false;
         unlit.CastsShadows = false;
         unlit.ReceivesShadows = false;
-        Add<AmbientLightComponent>(new Entity(stage));
+        var ambient = new Entity(stage);
+        Add<AmbientLightComponent>(ambient);
         var sun = new Entity(stage);
         var light = Add<DirectionalLightComponent>(sun);
         light.Direction = Vector3.UnitY;
@@ -125,8 +126,10 @@ public class RenderTests {
         Assert.Equal(2, Draws("mesh/diffuse.xml").Count);
 
         light.IsActive = false;
+        ambient.Destroy();
         Frame();
         Assert.Empty(Draws("mesh/shadowGeom.xml"));
+        Assert.Empty(Draws("mesh/ambient.xml"));
     }
 
     [Fact]

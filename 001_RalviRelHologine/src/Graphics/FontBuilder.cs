@@ -75,7 +75,7 @@ namespace RalviRel.Hologine.Graphics {
             }
 
             // stb's box is y down from the baseline; the glyph keeps y up from the line's bottom.
-            return new FontGlyph(c, x, y, w, h, x0, baseline - y1, advance * scale);
+            return new FontGlyph(x, y, w, h, x0, baseline - y1, advance * scale);
         }
 
         public void Finish(Texture2D texture) {

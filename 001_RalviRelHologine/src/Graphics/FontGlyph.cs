@@ -6,7 +6,6 @@ namespace RalviRel.Hologine.Graphics {
     /// descent), so a line laid out at y = 0 sits wholly above it.
     /// </summary>
     public class FontGlyph {
-        public char Character { get; private set; }
         public int X { get; private set; }
         public int Y { get; private set; }
         public int Width { get; private set; }
@@ -15,8 +14,7 @@ namespace RalviRel.Hologine.Graphics {
         public int OffsetY { get; private set; }
         public float Advance { get; private set; }
 
-        public FontGlyph(char character, int x, int y, int width, int height, int offsetX, int offsetY, float advance) {
-            Character = character;
+        public FontGlyph(int x, int y, int width, int height, int offsetX, int offsetY, float advance) {
             X = x;
             Y = y;
             Width = width;

@@ -14,9 +14,6 @@ namespace RalviRel.Hologine.Resources {
 
         public override void Load(Stream stream, string arg) {
             XElement root = XDocument.Load(stream).Root;
-            if (root.Name != "material") {
-                throw new InvalidDataException("A material file must have a <material> root, not <" + root.Name + ">.");
-            }
 
             var inputs = root.Elements("input").Select(e => (string) e.Attribute("name")).ToList();
             var passes = root.Elements("pass").Select(e => (string) e.Attribute("name")).ToList();
