@@ -4,15 +4,9 @@ namespace RalviRel.Algae {
         public DisplaySettings(int width, int height, bool fullscreen, int samples, bool vSync) {
             Width = width;
             Height = height;
-            Fullscreen = fullscreen;
-            Samples = samples;
-            VSync = vSync;
         }
 
         public int Width { get; }
         public int Height { get; }
-        public bool Fullscreen { get; }
-        public int Samples { get; }
-        public bool VSync { get; }
     }
 }

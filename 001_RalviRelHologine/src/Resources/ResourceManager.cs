@@ -16,7 +16,6 @@ namespace RalviRel.Hologine.Resources {
 
         protected ResourceManager(Renderer renderer) {
             Renderer = renderer;
-            ResourcePath = "";
         }
 
         public abstract Stream OpenStream(string path);

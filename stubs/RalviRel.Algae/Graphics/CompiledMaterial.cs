@@ -20,7 +20,6 @@ namespace RalviRel.Algae.Graphics {
         public int PassCount => passes.Count;
 
         public void Use() {
-            Renderer.Material = this;
         }
 
         public void Dispose() {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 namespace RalviRel.Algae.Graphics {
     public class Renderer {
         public View View { get; private set; } = new View();
-        public CompiledMaterial Material { get; internal set; }
         public CompiledMaterialPass Pass { get; internal set; }
         public IList<DrawRecord> Draws { get; } = new List<DrawRecord>();
 

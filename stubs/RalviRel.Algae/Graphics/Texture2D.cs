@@ -8,16 +8,13 @@ namespace RalviRel.Algae.Graphics {
         public Texture2D(Renderer renderer, int width, int height, TextureFormat format) {
             Width = width;
             Height = height;
-            Format = format;
             texels = new Color[width * height];
         }
 
         public int Width { get; }
         public int Height { get; }
-        public TextureFormat Format { get; }
         public TextureRepeatMode Repeat { get; set; }
         public TextureDepthMode DepthMode { get; set; }
-        public bool IsDisposed { get; private set; }
 
         public void SetData<T>(T[] data, TextureFormat format, int level) where T : struct {
             CheckLevel(level);
@@ -68,7 +65,6 @@ namespace RalviRel.Algae.Graphics {
         }
 
         public void Dispose() {
-            IsDisposed = true;
         }
 
         private static bool IsColorFormat(TextureFormat format) {
