@@ -1,4 +1,6 @@
 // Stand-in for RalviRel.Algae (maths): rotation quaternion with real maths.
+// A positive angle turns clockwise, looking from the axis's tip toward the origin, as the demo's callers use it:
+// about +Y it takes +Z toward -X, about +X it takes +Y toward -Z, about +Z it takes +Y toward +X.
 using System;
 
 namespace RalviRel.Algae {
@@ -16,8 +18,8 @@ namespace RalviRel.Algae {
 
         public static Quaternion FromAxisAngle(Vector3 axis, float angle) {
             Vector3 n = Vector3.Normalize(axis);
-            float s = (float)Math.Sin(angle / 2);
-            return new Quaternion(n.X * s, n.Y * s, n.Z * s, (float)Math.Cos(angle / 2));
+            float s = (float)Math.Sin(-angle / 2);
+            return new Quaternion(n.X * s, n.Y * s, n.Z * s, (float)Math.Cos(-angle / 2));
         }
 
         // Hamilton product: ToMatrix(a * b) == ToMatrix(a) * ToMatrix(b)

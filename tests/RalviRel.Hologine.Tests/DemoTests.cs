@@ -116,7 +116,7 @@ public class DemoTests {
             float heading = Heading(car);
             game.Press(KeyCode.Left);
             game.Frames(5);
-            turns.Add(heading - Heading(car));
+            turns.Add(Heading(car) - heading);
         }
         Assert.True(turns[0] > 0 && turns[1] > turns[0]);
 
@@ -124,7 +124,7 @@ public class DemoTests {
         game.Press(KeyCode.Right);
         float before = Heading(car);
         game.Frames(5);
-        Assert.True(Heading(car) > before);
+        Assert.True(Heading(car) < before);
     }
 
     [Fact]
@@ -144,7 +144,7 @@ public class DemoTests {
         game.Frames(30);
         Vector3 ahead = Vector3.TransformNormal(-Vector3.UnitZ, car.Entity.GetComponent<TransformComponent>().World);
         Assert.All(heads, h => Assert.True(h.IsActive && (h.Direction - ahead).Length() < 1e-5f));
-        Assert.True(Math.Abs(ahead.X) > 0.1f);
+        Assert.True(ahead.X < -0.1f);
         Assert.All(brakes, b => Assert.True(b.IsActive && b.LinearAttenuation == 2/0.5f));
 
         game.Press(KeyCode.Space);
@@ -180,8 +180,10 @@ public class DemoTests {
         Assert.All(wheels, w => Assert.Equal(before, w.RotationVelocity));
         Assert.NotEqual(before, car.Speed);
         Assert.Equal(0f, strayWheel.RotationVelocity);
-        float turned = (float) Math.Acos(Vector3.Dot(up, Vector3.TransformNormal(Vector3.UnitY, wheel.World)));
-        Assert.Equal(before*game.UpdateInterval, turned, 3);
+        Vector3 now = Vector3.TransformNormal(Vector3.UnitY, wheel.World);
+        Assert.Equal(before*game.UpdateInterval, (float) Math.Acos(Vector3.Dot(up, now)), 3);
+        // Turned about +X: the wheel's top rolls toward +Z, the way the car drives.
+        Assert.True(Vector3.Cross(up, now).X > 0);
     }
 
     [Fact]
@@ -216,10 +218,10 @@ public class DemoTests {
         var block = game.All<SimpleLogicComponent>().Single().Entity.GetComponent<TransformComponent>();
         game.Frames(29);
         Vector3 side = Vector3.TransformNormal(Vector3.UnitX, block.World);
-        Assert.Equal(-1f, side.Z, 3);
+        Assert.Equal(1f, side.Z, 3);
 
         game.Frames(450);
-        Assert.Equal(-1f, sun.Direction.X, 3);
+        Assert.Equal(1f, sun.Direction.X, 3);
         Assert.Equal(0f, sun.Direction.Y, 3);
     }
 

@@ -71,7 +71,7 @@ public class RenderTests {
         car.Translate(Vector3.UnitY);
 
         Vector3 p = Vector3.Transform(Vector3.Zero, wheel.World);
-        Assert.Equal(new[] {3f, 1f, 0f}, new[] {p.X, p.Y, p.Z}.Select(v => (float) System.Math.Round(v, 4)));
+        Assert.Equal(new[] {-1f, 1f, 0f}, new[] {p.X, p.Y, p.Z}.Select(v => (float) System.Math.Round(v, 4)));
         Assert.Equal(1f, car.Position.Y);
     }
 
