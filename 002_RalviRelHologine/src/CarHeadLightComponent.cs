@@ -38,6 +38,12 @@ namespace RalviRel.Hologine
 
         public Vector3 Offset { get; set; }
 
+        public override void OnDestroyed()
+        {
+            MessageDispatcher.Unsubscribe<CarHeadLightMessage>(CarHeadLightMessageHandler);
+            base.OnDestroyed();
+        }
+
         private void CarHeadLightMessageHandler(Message message)
         {
             var carMessage = (CarHeadLightMessage)message;

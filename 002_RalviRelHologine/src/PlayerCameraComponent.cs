@@ -76,7 +76,7 @@ namespace RalviRel.Hologine
                 var transform = Entity.GetComponent<TransformComponent>();
                 // Unit vector from theta and phi; with both at zero the eye sits on +X at the
                 // given distance.
-                var sph = new Vector3((float)(Math.Cos(theta) * Math.Cos(phi)), (float)(Math.Sin(theta)), (float)(Math.Cos(theta) * Math.Sin(phi)));
+                var sph = new Vector3((float)(Math.Cos(phi) * Math.Cos(theta)), (float)(Math.Sin(phi)), (float)(Math.Cos(phi) * Math.Sin(theta)));
                 var eye = (sph * distance) + transform.Position;
                 var target = transform.Position;
                 var up = Vector3.UnitY;

@@ -15,30 +15,30 @@ namespace RalviRel.Hologine
             var buffer = new Algae.Color[texture.Width * texture.Height];
             texture.GetData(buffer, TextureFormat.RGBA, 0);
 
-            var bitmap = new Bitmap(texture.Width, texture.Height);
-
-            for (int i = 0; i < bitmap.Width; i++)
+            using (var bitmap = new Bitmap(texture.Width, texture.Height))
             {
-                for (int j = 0; j < bitmap.Height; j++)
+                for (int i = 0; i < bitmap.Width; i++)
                 {
-                    // Channels are 0–1 floats scaled to bytes; values above 1 make FromArgb throw.
-                    var r = (int)(buffer[(j * bitmap.Width) + i].Red * 255);
-                    var b = (int)(buffer[(j * bitmap.Width) + i].Blue * 255);
-                    var g = (int)(buffer[(j * bitmap.Width) + i].Green * 255);
-                    var a = (int)(buffer[(j * bitmap.Width) + i].Alpha * 255);
-
-                    if (alpha != null)
+                    for (int j = 0; j < bitmap.Height; j++)
                     {
-                        a = alpha.Value;
+                        // Channels are 0–1 floats scaled to bytes; values above 1 make FromArgb throw.
+                        var r = (int)(buffer[(j * bitmap.Width) + i].Red * 255);
+                        var b = (int)(buffer[(j * bitmap.Width) + i].Blue * 255);
+                        var g = (int)(buffer[(j * bitmap.Width) + i].Green * 255);
+                        var a = (int)(buffer[(j * bitmap.Width) + i].Alpha * 255);
+
+                        if (alpha != null)
+                        {
+                            a = alpha.Value;
+                        }
+
+                        // The buffer is row-major, so pixel (i, j) sits at j * width + i.
+                        bitmap.SetPixel(i, j, System.Drawing.Color.FromArgb(a, r, g, b));
                     }
-
-                    // The buffer is row-major, so pixel (i, j) sits at j * width + i.
-                    bitmap.SetPixel(i, j, System.Drawing.Color.FromArgb(a, r, g, b));
                 }
-            }
 
-            bitmap.Save(name);
-            bitmap.Dispose();
+                bitmap.Save(name);
+            }
         }
     }
 }

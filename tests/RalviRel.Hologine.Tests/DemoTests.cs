@@ -158,6 +158,15 @@ public class DemoTests {
         game.Frames(1);
         Assert.DoesNotContain(heads, h => h.IsActive);
         Assert.DoesNotContain(brakes, b => b.IsActive);
+
+        // A destroyed headlight no longer follows the car.
+        heads[0].Entity.Destroy();
+        game.Release(KeyCode.ShiftLeft);
+        game.Frames(1);
+        game.Press(KeyCode.ShiftLeft);
+        game.Frames(1);
+        Assert.False(heads[0].IsActive);
+        Assert.True(heads[1].IsActive);
     }
 
     [Fact]

@@ -26,7 +26,7 @@ namespace RalviRel.Hologine.Tests
         public void LoadFontBakesEveryGlyphIntoTheAtlas()
         {
             var font = LoadFont(512, 48);
-            for (char c = ' '; c < '~'; c++)
+            for (char c = ' '; c <= '~'; c++)
             {
                 Assert.True(font[c].Advance > 0, "advance of " + c);
             }
@@ -86,11 +86,11 @@ namespace RalviRel.Hologine.Tests
         }
 
         [Fact]
-        public void LoadFontLeavesOutTheEndAndCharactersOutsideTheRange()
+        public void LoadFontLoadsTheEndAndLeavesOutCharactersOutsideTheRange()
         {
             var font = LoadFont(128, 16, 'A', 'D');
-            Assert.NotNull(font['C']);
-            Assert.Null(font['D']);
+            Assert.NotNull(font['D']);
+            Assert.Null(font['E']);
             Assert.Null(font['a']);
         }
     }

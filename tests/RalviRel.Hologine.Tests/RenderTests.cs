@@ -133,6 +133,28 @@ public class RenderTests {
     }
 
     [Fact]
+    public void ASpotShadowMapCoversTheWholeLitCone() {
+        Box(0);
+        var lamp = new Entity(stage);
+        var spot = Add<SpotLightComponent>(lamp);
+        spot.Position = new Vector3(0, 5, 0);
+        spot.Direction = Vector3.UnitY;
+        spot.Cutoff = 0.5f;
+        spot.IsShadowCaster = true;
+        var caster = Add<SpotShadowCasterComponent>(lamp);
+        caster.Length = 20;
+        caster.Up = Vector3.UnitZ;
+
+        Frame();
+
+        DrawRecord depth = Draws("mesh/shadowGeom.xml").First();
+        var frustum = new Frustum((Matrix) depth.Values["holo_Projection"]*(Matrix) depth.Values["holo_View"]);
+        // 0.45 radians off the beam, inside the 0.5 cutoff.
+        Vector3 edge = spot.Position + new Vector3((float) System.Math.Sin(0.45), -(float) System.Math.Cos(0.45), 0)*4;
+        Assert.Equal(FrustumResult.Inside, frustum.TestBoundingBox(new BoundingBox(edge, edge)));
+    }
+
+    [Fact]
     public void TheFilmDrawsItsInputOverTheDisplayAndRebuildsItOnResize() {
         Frame();
         DrawRecord draw = Draws("film/material.xml").Single();

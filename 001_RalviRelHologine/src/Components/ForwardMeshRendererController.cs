@@ -340,9 +340,10 @@ namespace RalviRel.Hologine.Components {
                     // Clears to the far value 1.0, so areas with no caster never shadow anything.
                     Renderer.ClearAttachmentDepth(1.0f);
 
-                    // A square aspect of 1.0 matches the square render target; the near plane is
-                    // fixed at 1.0 and the far plane is the caster's Length.
-                    Matrix projection = Matrix.Perspective(spotLight.Cutoff, 1.0f, 1.0f, shadowCaster.Length);
+                    // Cutoff is the cone's half-angle, so the field of view is twice it. A square
+                    // aspect of 1.0 matches the square render target; the near plane is fixed at 1.0
+                    // and the far plane is the caster's Length.
+                    Matrix projection = Matrix.Perspective(spotLight.Cutoff*2, 1.0f, 1.0f, shadowCaster.Length);
                     Matrix view = Matrix.LookAt(spotLight.Position + spotLight.Direction,
                         spotLight.Position,
                         shadowCaster.Up);

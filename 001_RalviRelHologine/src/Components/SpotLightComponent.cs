@@ -2,7 +2,8 @@ using RalviRel.Algae;
 
 namespace RalviRel.Hologine.Components {
     /// <summary>
-    /// Lights a cone from Position along Direction; Cutoff is the cone's angle in radians.
+    /// Lights a cone from Position along -Direction (Direction points toward the light, as for
+    /// every light); Cutoff is the cone's half-angle in radians.
     /// </summary>
     public class SpotLightComponent : LightComponent {
         Vector3 position;

@@ -37,19 +37,18 @@ namespace RalviRel.Hologine.Graphics
 			glyphs.Clear ();
 			FontHeight = size;
 
-			var fontBuilder = new FontBuilder (stream, size, Texture.Width, Texture.Height);
-
-			// The end character is excluded, so the default range stops at '}' and '~' gets no
-			// glyph.
-			for (char c = start; c < end; ++c)
+			using (var fontBuilder = new FontBuilder (stream, size, Texture.Width, Texture.Height))
 			{
-				// Add throws on a duplicate key, which is why the dictionary is cleared first.
-				glyphs.Add (c, fontBuilder.BuildGlyph (c));
-			}
+				// The end character is included, so the default range loads '~' too.
+				for (char c = start; c <= end; ++c)
+				{
+					// Add throws on a duplicate key, which is why the dictionary is cleared first.
+					glyphs.Add (c, fontBuilder.BuildGlyph (c));
+				}
 
-			// Glyphs are packed first and then written into the texture in one pass.
-			fontBuilder.Finish (Texture);
-			fontBuilder.Dispose ();
+				// Glyphs are packed first and then written into the texture in one pass.
+				fontBuilder.Finish (Texture);
+			}
 		}
 
 		public void Dispose ()
