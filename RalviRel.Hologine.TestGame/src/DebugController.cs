@@ -13,8 +13,8 @@ namespace RalviRel.Hologine
         public DebugController(Stage stage)
             : base(stage)
         {
-            fontMaterial = ((Resources.CompiledMaterialResource)Stage.Game.ResourceManager.Load<Resources.CompiledMaterialResource>("debug/font.xml")).Value;
-            font = new Graphics.Font(((Application)Stage.Game).Renderer, 512, 512);
+            fontMaterial = Stage.Game.ResourceManager.Load<Resources.CompiledMaterialResource>("debug/font.xml").Value;
+            font = new Graphics.Font(Stage.Game.Renderer, 512, 512);
             // Only printable ASCII from space to tilde is baked into the 512x512 font texture.
             font.LoadFont(Stage.Game.ResourceManager.OpenStream("debug/font.ttf"), 48, ' ', '~');
 
@@ -39,7 +39,7 @@ namespace RalviRel.Hologine
                 textBuilder.Prepare(fpsText);
                 // Reports "max" only when the count equals the configured update rate, e.g. 60
                 // frames at an interval of 1/60.
-                textBuilder.BufferText(fpsText, string.Format("FPS: {0} ({1})", (int)framesPerSecond, framesPerSecond == (int)System.Math.Round(1.0f / ((Application)Stage.Game).UpdateInterval) ? "max" : "less than max"));
+                textBuilder.BufferText(fpsText, string.Format("FPS: {0} ({1})", (int)framesPerSecond, framesPerSecond == (int)System.Math.Round(1.0f / Stage.Game.UpdateInterval) ? "max" : "less than max"));
                 textBuilder.Finish(fpsText);
             }
             
@@ -53,17 +53,17 @@ namespace RalviRel.Hologine
                 DepthEnabled = false,
                 CullEnabled = false,
                 StencilEnabled = false,
-                Viewport = new Algae.Graphics.Viewport(0, 0, ((Application)Stage.Game).Display.Width, ((Application)Stage.Game).Display.Height)
+                Viewport = new Algae.Graphics.Viewport(0, 0, Stage.Game.Display.Width, Stage.Game.Display.Height)
             };
 
-            ((Application)Stage.Game).Renderer.ApplyView(view);
+            Stage.Game.Renderer.ApplyView(view);
 
             fontMaterial.Use();
             fontMaterial[0].Begin();
             fontMaterial[0].SetValue("holo_World", Matrix.Identity);
             fontMaterial[0].SetValue("holo_View", Matrix.Identity);
             // Orthographic projection maps one unit to one pixel over the whole display.
-            fontMaterial[0].SetValue("holo_Projection", Matrix.Orthographic(0, ((Application)Stage.Game).Display.Width, 0, ((Application)Stage.Game).Display.Height, -1, 1));
+            fontMaterial[0].SetValue("holo_Projection", Matrix.Orthographic(0, Stage.Game.Display.Width, 0, Stage.Game.Display.Height, -1, 1));
             fontMaterial[0].SetValue("holo_Texture", font.Texture);
             // Before the first one-second window the text has no indices and nothing is drawn.
             if (fpsText.Mesh.IndexCount > 0)

@@ -20,7 +20,7 @@ namespace RalviRel.Hologine
             rng = new Rng((uint)DateTime.Now.ToBinary());
             currentRandomValue = rng.NextSingle();
 
-            filmMaterial = ((CompiledMaterialResource)ResourceManager.Load<CompiledMaterialResource>("film/material.xml")).Value;
+            filmMaterial = ResourceManager.Load<CompiledMaterialResource>("film/material.xml").Value;
             quad = new Quad(Renderer);
             quad.MapElements(filmMaterial.Definition);
         }
