@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 
 namespace RalviRel.Hologine.Resources {
-    using System;
-    using System.Globalization;
-    using System.Linq;
-    using Collection = System.Collections.Generic.List<ObjTriangle>;
-
     /// <summary>
     /// A default instance has null arrays and IsValid is false; Finish returns one when the
     /// requested group is not found.
@@ -20,7 +17,7 @@ namespace RalviRel.Hologine.Resources {
         }
     }
 
-    class ObjGroup : Collection {
+    class ObjGroup : List<ObjTriangle> {
         public string Name { get; set; }
 
         public ObjGroup() {
@@ -61,15 +58,13 @@ namespace RalviRel.Hologine.Resources {
     }
 
     class ObjParser {
-        System.Collections.Generic.List<Algae.Vector3> positions =
-            new System.Collections.Generic.List<Algae.Vector3>();
+        List<Algae.Vector3> positions = new List<Algae.Vector3>();
 
-        System.Collections.Generic.List<Algae.Vector3> normals = new System.Collections.Generic.List<Algae.Vector3>();
+        List<Algae.Vector3> normals = new List<Algae.Vector3>();
 
-        System.Collections.Generic.List<Algae.Vector2> textures =
-            new System.Collections.Generic.List<Algae.Vector2>();
+        List<Algae.Vector2> textures = new List<Algae.Vector2>();
 
-        System.Collections.Generic.List<ObjGroup> groups = new System.Collections.Generic.List<ObjGroup>();
+        List<ObjGroup> groups = new List<ObjGroup>();
 
         /// <summary>
         /// Slot 0 of every list is a zero dummy, so 1-based OBJ indices map straight onto list
