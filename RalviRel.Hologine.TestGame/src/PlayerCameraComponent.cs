@@ -40,7 +40,7 @@ namespace RalviRel.Hologine
             {
                 if (!leftCtrlDown)
                 {
-                    // Keypad minus zooms out at 32 units per second, or raises the entity with
+                    // Keypad minus zooms out at 32 units per second, or lowers the entity with
                     // left Ctrl held.
                     Distance = Math.Max(Distance + 32.0f * delta, 8.0f);
                 }

@@ -41,7 +41,7 @@ namespace RalviRel.Hologine.Components {
         /// Base shadow map edge in texels; each caster's Quality scales it, so the default Quality
         /// of 0.5 gives a 512x512 map.
         /// </summary>
-        int shadowQuality = 1024;
+        int shadowMapSize = 1024;
 
         float directionalPassDepthOffset = 0.005f;
         float spotPassDepthOffset = 0.005f;
@@ -311,8 +311,8 @@ namespace RalviRel.Hologine.Components {
         /// that point, so a later change to Quality has no effect.
         /// </summary>
         void InitializeShadowCaster(ShadowCasterComponent shadowCaster) {
-            int width = (int) (shadowCaster.Quality*shadowQuality);
-            int height = (int) (shadowCaster.Quality*shadowQuality);
+            int width = (int) (shadowCaster.Quality*shadowMapSize);
+            int height = (int) (shadowCaster.Quality*shadowMapSize);
             shadowCaster.RenderTarget = new RenderTarget(Renderer, width, height, DepthAttachmentFormat.Depth16);
             shadowCaster.View = new View {
                 CullEnabled = false,

@@ -17,7 +17,7 @@ namespace RalviRel.Hologine.Resources
 		/// </summary>
 		ResourceManager Manager { get; }
 		/// <summary>
-		/// Is the resource currently being used?
+		/// Has the resource been loaded?
 		/// </summary>
 		bool IsValid { get; }
 
